@@ -27,12 +27,10 @@ namespace UntitledTankGame
                 // 0..Count-1.
                 waypoint.PrevWaypoint = MathUtils.ModCircular(i - 1, this.Waypoints.Count);
                 waypoint.NextWaypoint = MathUtils.ModCircular(i + 1, this.Waypoints.Count);
-                // Both offsets are measured from the manager's own position, not from this
-                // waypoint's.
                 waypoint.ToPrevWaypoint = this.Waypoints[waypoint.PrevWaypoint].transform.position -
-                                          this.transform.position;
+                                          waypoint.transform.position;
                 waypoint.ToNextWaypoint = this.Waypoints[waypoint.NextWaypoint].transform.position -
-                                          this.transform.position;
+                                          waypoint.transform.position;
             }
         }
 

@@ -22,7 +22,7 @@ namespace UntitledTankGame
                 // hit tank
                 if (tank != null)
                 {
-                    tank.CurrentHealth -= Damage;
+                    tank.DoDamage(Damage);
                     wasHit = true;
                     break;
                 }

@@ -77,7 +77,7 @@ namespace UntitledTankGame
             if (EmailQueue.Count >= 1)
             {
                 var nextEmail = EmailQueue[0];
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < 5; i++)
                 {
                     var button = Buttons[i];
                     // if button is not interactable, found an empty spot, updateButton
