@@ -68,7 +68,7 @@ namespace UntitledTankGame.Tests
             {
                 EngineHost.Step();
             }
-            while ((int)(Time.time / button.ColorShiftRate) % palette.Length != palette.Length - 1);
+            while ((int)(Time.time / button.ColorShiftRate) % palette.Length != palette.Length - 1 || Time.time / button.ColorShiftRate % 1 > 0.1f);
 
             EngineHost.Run(2.5f);
             var value = Time.time / button.ColorShiftRate;
