@@ -76,7 +76,7 @@ namespace UntitledTankGame.Example
         }
 
         /// <summary>A few plain lines that show the result of every job of the loaded scene.</summary>
-        public static string Status()
+        private static string Status()
         {
             var lines = new List<string> { $"scene {EngineHost.SceneName}, time {Time.time:F2} s" };
             switch (EngineHost.SceneName)
