@@ -11,7 +11,7 @@ namespace UntitledTankGame.Tests
     {
         static Play() => Scenes.Register();
 
-        /// <summary>Lets go of every key and axis, then loads the scene.</summary>
+        /// <summary>Lets go of every key and axis and runs a frame, so that no key goes up in the new scene, then loads it.</summary>
         public static void Load(string scene)
         {
             foreach (var key in Enum.GetValues<KeyCode>())
