@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Linq;
 
 namespace UntitledTankGame
 {
@@ -32,8 +33,8 @@ namespace UntitledTankGame
                 }
             }
 
-            MasterSchedule.Sort((a, b) => (int)(b.TimerRemaining - a.TimerRemaining));
-            UnscheduledMessages.Sort((a, b) => UnityEngine.Random.Range(-1, 2));
+            MasterSchedule.Sort((a, b) => b.TimerRemaining.CompareTo(a.TimerRemaining));
+            UnscheduledMessages = UnscheduledMessages.OrderBy(m => UnityEngine.Random.Range(0f, 1f)).ToList();
 
             TimeUntilNextUnscheduledMessage = UnityEngine.Random.Range(MinIntervalUnscheduledMessages, MaxIntervalUnscheduledMessages);
         }

@@ -190,7 +190,7 @@ namespace UntitledTankGame
             // block it.
             this.HasLineOfSight = true;
 
-            foreach (var hit in Physics.RaycastAll(this.transform.position, this.DirectionToTarget))
+            foreach (var hit in Physics.RaycastAll(this.transform.position, this.DirectionToTarget, this.DistanceToTarget))
             {
                 if (hit.collider.gameObject.GetComponent<BlocksShots>() != null)
                 {

@@ -143,7 +143,7 @@ namespace UntitledTankGame
 
             if (minutes > 0 || seconds > 10.0)
             {
-                MissonTimerText.text = String.Format("{0:D2}:", minutes) + seconds.ToString("00.");
+                MissonTimerText.text = String.Format("{0:D2}:", minutes) + ((int)seconds).ToString("00");
             }
             else if (seconds > 7.2)
             {

@@ -70,6 +70,7 @@ namespace UntitledTankGame {
 		}
 
 		public void OnLose() {
+			if ( GameEnded ) return;
 			EndCondition.text = "You LOSE!";
 			GameOverUI.enabled = true;
 
@@ -127,11 +128,6 @@ namespace UntitledTankGame {
 
 		private void HandleInput() {
 			ProcessState();
-
-
-			if ( driverTankState == DriverTankState.OperatingTank ) {
-				OperateTank();
-			}
 		}
 
 

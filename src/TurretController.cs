@@ -24,14 +24,16 @@ namespace UntitledTankGame {
 
 		// Update is called once per frame
 		void Update() {
+			if( Input.GetMouseButtonUp( 0 ) ) {
+				IsFireDown = false;
+				FireCooldown = 0;
+			}
+
 			if( Physics.Raycast( Camera.main.ScreenPointToRay( Input.mousePosition ), out RaycastHit hit ) ) {
 				Vector3 point = hit.point;
 
 				if( Input.GetMouseButtonDown( 0 ) ) {
 					IsFireDown = true;
-				} else if( Input.GetMouseButtonUp( 0 ) ) {
-					IsFireDown = false;
-					FireCooldown = 0;
 				}
 
 				if( IsFireDown ) {

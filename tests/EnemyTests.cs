@@ -61,13 +61,15 @@ namespace UntitledTankGame.Tests
         public void EnemiesFaceAndApproachTheTankThenAttackInRange()
         {
             var tank = Play.Game();
-            var blergling = Play.Spawn(EnemyType.Blergling, new Vector3(0, 0, 40));
+            // From outside the ring, so that the obstacle stands beyond the tank on the line of fire.
+            var blergling = Play.Spawn(EnemyType.Blergling, new Vector3(40, 0, 0));
             var start = blergling.transform.position;
             EngineHost.Run(1);
             Assert.Equal(blergling.MoveSpeed, Vector3.Distance(start, blergling.transform.position), 1);
             Assert.Equal(1, Vector3.Dot(blergling.transform.forward, (tank.transform.position - blergling.transform.position).normalized), 3);
             EngineHost.Run(3);
             Assert.Equal(30 - blergling.MeleeAttackDamage, tank.CurrentHealth);
+            Assert.InRange(Vector3.Distance(tank.transform.position, blergling.transform.position), blergling.MeleeAttackRange - 1, blergling.MeleeAttackRange);
 
             Play.Spawn(EnemyType.Hydralisk, new Vector3(0, 0, -30));
             Assert.Single(Play.All<HydraliskLaserController>());

@@ -15,7 +15,7 @@ namespace UntitledTankGame.Tests
             Input.SetAxis("Vertical", 1);
             EngineHost.Run(1);
             var radial = (tank.transform.position - Scenes.WorldCenter).normalized;
-            Assert.True(Vector3.Distance(start, tank.transform.position) > 5);
+            Assert.Equal(tank.Speed, Vector3.Distance(start, tank.transform.position), 0);
             Assert.Equal(60, Vector3.Distance(tank.transform.position, Scenes.WorldCenter), 0);
             Assert.Equal(0, Vector3.Dot(radial, tank.transform.forward), 2);
         }
@@ -34,6 +34,8 @@ namespace UntitledTankGame.Tests
             Assert.Equal(tank.MaxHealth, tank.CurrentHealth);
             Assert.Equal("You WIN!", tank.EndCondition.text);
             Assert.True(tank.GameOverUI.enabled);
+            tank.DoDamage(tank.MaxHealth);
+            Assert.Equal("You WIN!", tank.EndCondition.text);
         }
 
         [Fact]
@@ -92,6 +94,17 @@ namespace UntitledTankGame.Tests
             Assert.InRange(turret.TankSounds.played.Count, 9, 11);
             Assert.All(turret.TankSounds.played, clip => Assert.Same(turret.GunShoot, clip));
             Assert.Equal(turret.TankSounds.played.Count, turret.MuzzleBreak.GetComponentsInChildren<Transform>().Count(t => t.gameObject.name == "Shell"));
+
+            // Let go with the mouse off the window, where its ray hits nothing, then come back.
+            Input.SetKey(KeyCode.Mouse0, true);
+            EngineHost.Run(0.5f);
+            Input.mousePosition = new Vector3(-5000, 360, 0);
+            Input.SetKey(KeyCode.Mouse0, false);
+            EngineHost.Run(0.1f);
+            var fired = turret.TankSounds.played.Count;
+            Input.mousePosition = Camera.main.WorldToScreenPoint(target);
+            EngineHost.Run(0.5f);
+            Assert.Equal(fired, turret.TankSounds.played.Count);
         }
 
         [Fact]

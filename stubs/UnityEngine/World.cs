@@ -95,14 +95,14 @@ namespace UnityEngine
         public static Collider[] OverlapSphere(Vector3 position, float radius) =>
             Colliders.Where(c => c.Overlaps(position, radius)).ToArray();
 
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction)
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity)
         {
             var ray = new Ray(origin, direction);
             var hits = new List<RaycastHit>();
             foreach (var collider in Colliders)
             {
                 var distance = collider.Hit(ray);
-                if (distance != null)
+                if (distance != null && distance.Value <= maxDistance)
                 {
                     hits.Add(new RaycastHit { point = ray.origin + ray.direction * distance.Value, distance = distance.Value, collider = collider });
                 }
