@@ -23,8 +23,7 @@ namespace UntitledTankGame
             {
                 if (child.Scheduled)
                 {
-                    float time = child.TimerRemaining + UnityEngine.Random.Range(-child.PlusOrMinusSeconds, child.PlusOrMinusSeconds);
-                    child.TimerRemaining = time;
+                    child.TimerRemaining += UnityEngine.Random.Range(-child.PlusOrMinusSeconds, child.PlusOrMinusSeconds);
                     MasterSchedule.Add(child);
                 }
                 else

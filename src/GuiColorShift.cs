@@ -44,8 +44,7 @@ namespace UntitledTankGame
 
             Color myColor = ColorPalette[PaletteIndex];
             Color nextColor = ColorPalette[MathUtils.ModCircular(PaletteIndex + 1, ColorPalette.Length)];
-            Color interpolatedColor = Color.Lerp(myColor, nextColor, frac);
-            ShiftedColor = interpolatedColor;
+            ShiftedColor = Color.Lerp(myColor, nextColor, frac);
         }
     }
 }

@@ -222,7 +222,6 @@ namespace UntitledTankGame
         private void processButtonClick(int button)
         {
             var b = Buttons[button];
-            var op = b.GetComponentInChildren<UnityEngine.UI.Text>();
             if (b.interactable)
             {
                 ShowEmailMessage(getButtonDetails(button));

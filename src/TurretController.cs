@@ -59,7 +59,7 @@ namespace UntitledTankGame {
 		}
 
 		private void SpawnProjectile() {
-			var go = Instantiate( Projectile, MuzzleBreak.transform, false );
+			Instantiate( Projectile, MuzzleBreak.transform, false );
 			TankSounds.PlayOneShot(GunShoot, 0.5f);
 		}
 
@@ -68,10 +68,10 @@ namespace UntitledTankGame {
 			var t = transform;
 			t.Rotate( new Vector3( 0, 0, 90 ), Space.World );
 			Vector3 position = MuzzleBreak.transform.position;
-			var instance = Instantiate( ps, position, t.rotation );
+			Instantiate( ps, position, t.rotation );
 
 			t.Rotate( new Vector3( 0, 0, 180 ), Space.World );
-			instance = Instantiate( ps, position, t.rotation );
+			Instantiate( ps, position, t.rotation );
 		}
 	}
 
