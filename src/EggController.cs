@@ -18,10 +18,9 @@ namespace UntitledTankGame
         public float SpawnDepth = 9f;
 
         /// <summary>
-        /// Matches TimeToSurface. With the default SpawnDepth of 9, the egg rises 3 units per
-        /// second for 3 s.
+        /// With the default SpawnDepth of 9, the egg rises 3 units per second for 3 s.
         /// </summary>
-        private float RemainingDepthTime = 3f;
+        private float RemainingDepthTime = TimeToSurface;
 
         private const float TimeToSurface = 3;
 

@@ -2,7 +2,6 @@ namespace UntitledTankGame
 {
     using System;
     using UnityEngine;
-    using UntitledTankGame;
 
     /// <summary>
     /// Shared per-tick logic for all enemies: face the target, then attack or move. Needs

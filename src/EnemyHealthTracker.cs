@@ -92,7 +92,7 @@ namespace UntitledTankGame
                 return;
             }
 
-            float percent = (float)(enemy.CurrentHealth) / (float)(enemy.MaxHealth);
+            float percent = (float)enemy.CurrentHealth / enemy.MaxHealth;
             var healthBarBehaviour = healthBar.HealthBar.GetComponent<EnemyHealthBar>();
             healthBarBehaviour.HealthPercent = percent;
             healthBar.HealthBar.transform.position = Camera.main.WorldToScreenPoint(healthBar.Enemy.transform.position + new Vector3(0.0f, 0.0f, 4.0f));

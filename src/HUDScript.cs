@@ -118,7 +118,7 @@ namespace UntitledTankGame
                 return;
             }
 
-            float percent = Mathf.Clamp((float)(PlayerTank.CurrentHealth) / (float)(PlayerTank.MaxHealth), 0.0f, 1.0f);
+            float percent = Mathf.Clamp((float)PlayerTank.CurrentHealth / PlayerTank.MaxHealth, 0.0f, 1.0f);
             HealthBarImage.material.SetFloat("_HealthPercent", percent);
         }
 
