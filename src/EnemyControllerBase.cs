@@ -104,9 +104,9 @@ namespace UntitledTankGame
 
         private void UpdateState()
         {
-            var pos = EnemyManager.TargetLocation - this.transform.position;
-            this.DirectionToTarget = pos.normalized;
-            this.DistanceToTarget = pos.magnitude;
+            var toTarget = EnemyManager.TargetLocation - this.transform.position;
+            this.DirectionToTarget = toTarget.normalized;
+            this.DistanceToTarget = toTarget.magnitude;
         }
 
         public virtual void OnDeath()

@@ -216,14 +216,14 @@ namespace UntitledTankGame
         {
             // The integer Range excludes the max: by default the strength is 10..19.
             var waveStrength = Random.Range(this.MinWaveStrength, this.MaxWaveStrength);
-            var challengeRatings = new List<EnemyType>(EnemyChallengeRatings.Keys);
+            var candidateTypes = new List<EnemyType>(EnemyChallengeRatings.Keys);
             
             // Spends the budget exactly. A draw that doesn't fit is repeated, and the 1-point
             // types always fit. For example, with 3 left an Ultralisk (4) is redrawn and a
             // Hydralisk leaves 1.
             while (waveStrength > 0)
             {
-                var randEnemyType = challengeRatings[Random.Range(0, challengeRatings.Count)];
+                var randEnemyType = candidateTypes[Random.Range(0, candidateTypes.Count)];
                 int challengeRating;
                 
                 // TryGetValue always succeeds here, since the candidate types are the dictionary's

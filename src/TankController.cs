@@ -29,7 +29,7 @@ namespace UntitledTankGame {
 
 		private const float PrepareTimeForRepair = 2f;
 		private const float PrepareTimeForOperate = 2f;
-		private const float RepairRatePS = 1f;
+		private const float RepairTickInterval = 1f;
 		private float TimeSinceLastRepairTick = 0f;
 
 		public ParticleSystem RepairParticles;
@@ -158,7 +158,7 @@ namespace UntitledTankGame {
 				OperateTank();
 				break;
 			case DriverTankState.Repairing:
-				if (TimeInState - TimeSinceLastRepairTick> RepairRatePS) {
+				if (TimeInState - TimeSinceLastRepairTick> RepairTickInterval) {
 					DoHealing(1);
 					TimeSinceLastRepairTick = TimeInState;
 				}

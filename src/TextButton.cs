@@ -73,8 +73,8 @@ namespace UntitledTankGame
             }
 
             float timeAmount = Mathf.Clamp(SizeShiftTargetTime - Time.time, 0.0f, SizeShiftRate);
-            int changeAmount = (int)Mathf.Lerp(OriginalSize + SizeShiftAddition, OriginalSize, timeAmount / SizeShiftRate);
-            Text.fontSize = changeAmount;
+            int fontSize = (int)Mathf.Lerp(OriginalSize + SizeShiftAddition, OriginalSize, timeAmount / SizeShiftRate);
+            Text.fontSize = fontSize;
         }
 
         /// <summary>
