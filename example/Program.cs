@@ -75,7 +75,7 @@ namespace UntitledTankGame.Example
             }
         }
 
-        /// <summary>A few plain lines that show the result of every job of the loaded scene.</summary>
+        /// <summary>A few plain lines that show the state of the loaded scene.</summary>
         private static string Status()
         {
             var lines = new List<string> { $"scene {EngineHost.SceneName}, time {Time.time:F2} s" };
